@@ -103,7 +103,7 @@ public class LightmapChanger : MonoBehaviour {
                     }
                 }
                 
-                if (i==28)
+                if (i==32)
                 {
                     // to be sure
                     
