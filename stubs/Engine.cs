@@ -20,7 +20,6 @@ namespace UnityEngine {
 			frameCount = 0;
 			Input.Reset();
 			GUI.skin = null;
-			Screen.resolutions = new[] { new Resolution { width = 800, height = 600 }, new Resolution { width = 1024, height = 768 }, new Resolution { width = 1920, height = 1080 } };
 			Screen.SetResolution(1024, 768, false);
 			Screen.showCursor = true;
 			QualitySettings.SetQualityLevel(0);
@@ -60,7 +59,7 @@ namespace UnityEngine {
 		}
 
 		static void Send(MonoBehaviour script, string message, params object[] args) {
-			if (message != "Start" && !(started.Contains(script) && script.enabled && script.gameObject.activeInHierarchy)) return;
+			if (!(started.Contains(script) && script.enabled && script.gameObject.activeInHierarchy)) return;
 			if (message == "OnGUI") GUI.skin = null;
 			var method = script.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (method != null) Logged(() => method.Invoke(script, args) == null);
@@ -160,7 +159,7 @@ namespace UnityEngine {
 		public static int width { get; private set; }
 		public static int height { get; private set; }
 		public static bool fullScreen { get; private set; }
-		public static Resolution[] resolutions { get; internal set; }
+		public static Resolution[] resolutions { get; } = { new Resolution { width = 800, height = 600 }, new Resolution { width = 1024, height = 768 }, new Resolution { width = 1920, height = 1080 } };
 		public static bool showCursor;
 
 		public static void SetResolution(int width, int height, bool fullscreen) {
