@@ -678,9 +678,12 @@ public class CameraController : MonoBehaviour {
 						focusedRoad = null;
 					}				
 					
-					// if none object is focused yet 
-					if(focusedHouse == null) {
-						// house was not focused before
+					// if this house is not focused yet
+					if(focusedHouse != obj.parent) {
+						// give the house focused before its colours back
+						if(focusedHouse != null) {
+							ChangeHouseToOldMaterialColors();
+						}
 						focusedHouse = obj.parent;						
 						isMugannia = true;												
 						SaveHouseOldMaterialColors();
@@ -695,7 +698,10 @@ public class CameraController : MonoBehaviour {
 					} 
 					
 					
-					if(focusedRoad == null) {
+					if(focusedRoad != obj) {
+						if(focusedRoad != null) {
+							ChangeRoadToOldMaterialColors();
+						}
 						focusedRoad = obj;
 						SaveRoadOldMaterialColors();
 					}

@@ -74,6 +74,8 @@ public class TownTests {
 		Do("mouse 512 344;frames 2;mouse 512 700;frames 2");
 		Assert.Equal(road, Colour(town.road.transform));
 		Assert.False(town.target.activeSelf);
+		Do("mouse 282 507;frames 2;mouse 742 507;frames 2");
+		Assert.Equal(("house2", house), (Controller.focusedHouse.name, Colour(Level(1))));
 	}
 
 	[Fact]
