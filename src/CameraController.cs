@@ -45,8 +45,8 @@ public class CameraController : MonoBehaviour {
 	public float camMoveSpeed = 2.0f;
 	public float cameraDistance;
 	
-	Color colorMugannia;
-	float curMugTime;
+	Color blinkColor;
+	float blinkTime;
 	public bool isMugannia = false;
 	
 	bool isGUIOn;
@@ -227,17 +227,17 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	void BlinkSecondHouse() {
-		curMugTime += Time.deltaTime * 5;
-		float rr = 0.2f + Mathf.Sin(curMugTime) * 0.1f;
-		float gg = 0.8f + Mathf.Sin(curMugTime) * 0.1f;
-		float bb = 0.2f + Mathf.Sin(curMugTime) * 0.1f;
-		colorMugannia = new Color(rr, gg, bb);		
+		blinkTime += Time.deltaTime * 5;
+		float rr = 0.2f + Mathf.Sin(blinkTime) * 0.1f;
+		float gg = 0.8f + Mathf.Sin(blinkTime) * 0.1f;
+		float bb = 0.2f + Mathf.Sin(blinkTime) * 0.1f;
+		blinkColor = new Color(rr, gg, bb);		
 		
 		for(int i = 0; i < focusedSecondHouse.childCount; i++) {
 			Transform objInfo = focusedSecondHouse.GetChild(i);
 			if(objInfo.renderer != null) {
 				for(int j = 0; j < objInfo.renderer.materials.Length; j++) {
-					objInfo.renderer.materials[j].color = colorMugannia;
+					objInfo.renderer.materials[j].color = blinkColor;
 				}
 			}
 			
@@ -245,17 +245,17 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	void BlinkHouse() {
-		curMugTime += Time.deltaTime * 5;
-		float r = 0.2f + Mathf.Sin(curMugTime) * 0.1f;
-		float g = 0.8f + Mathf.Sin(curMugTime) * 0.1f;
-		float b = 0.2f + Mathf.Sin(curMugTime) * 0.1f;
-		colorMugannia = new Color(r, g, b);
+		blinkTime += Time.deltaTime * 5;
+		float r = 0.2f + Mathf.Sin(blinkTime) * 0.1f;
+		float g = 0.8f + Mathf.Sin(blinkTime) * 0.1f;
+		float b = 0.2f + Mathf.Sin(blinkTime) * 0.1f;
+		blinkColor = new Color(r, g, b);
 				
 		for(int i = 0; i < focusedHouse.childCount; i++) {
 			Transform objInfo = focusedHouse.GetChild(i);
 			if(objInfo.renderer != null) {
 				for(int j = 0; j < objInfo.renderer.materials.Length; j++) {
-					objInfo.renderer.materials[j].color = colorMugannia;
+					objInfo.renderer.materials[j].color = blinkColor;
 				}
 			}
 			
@@ -276,48 +276,48 @@ public class CameraController : MonoBehaviour {
 				}
 			}
 			if(tempLvl == 2) {
-				curMugTime += Time.deltaTime * 5;	
+				blinkTime += Time.deltaTime * 5;	
 				// nuo 1 indekso, nes 0 tai pagrindas			
 				for(int i = 1; i < focusedHouse.childCount; i++) {
 					Transform objInfo = focusedHouse.GetChild(i);
 					if(objInfo.renderer != null) {
 						for(int j = 0; j < objInfo.renderer.materials.Length; j++) {
 							if(objInfo.renderer.materials[j].mainTexture == null) {
-								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(curMugTime) * 0.1f;
-								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(curMugTime) * 0.1f;
-								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(curMugTime) * 0.1f;							
-								colorMugannia = new Color(r2, g2, b2);
-								objInfo.renderer.materials[j].color = colorMugannia; 
+								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(blinkTime) * 0.1f;
+								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(blinkTime) * 0.1f;
+								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(blinkTime) * 0.1f;							
+								blinkColor = new Color(r2, g2, b2);
+								objInfo.renderer.materials[j].color = blinkColor; 
 							} else {
-								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(curMugTime) * 0.1f;
-								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(curMugTime) * 0.1f;
-								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(curMugTime) * 0.1f;							
-								colorMugannia = new Color(r2, g2, b2);	
-								objInfo.renderer.materials[j].color = colorMugannia; 
+								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(blinkTime) * 0.1f;
+								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(blinkTime) * 0.1f;
+								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(blinkTime) * 0.1f;							
+								blinkColor = new Color(r2, g2, b2);	
+								objInfo.renderer.materials[j].color = blinkColor; 
 							}	
 						}
 					}
 				}
 			}
 			if(tempLvl == 1) {
-				curMugTime += Time.deltaTime * 5;
+				blinkTime += Time.deltaTime * 5;
 				// nuo 0 indekso
 				for(int i = 0; i < 1; i++) {
 					Transform objInfo = focusedHouse.GetChild(i);
 					if(objInfo.renderer != null) {
 						for(int j = 0; j < objInfo.renderer.materials.Length; j++) {
 							if(objInfo.renderer.materials[j].mainTexture == null) {
-								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(curMugTime) * 0.1f;
-								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(curMugTime) * 0.1f;
-								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(curMugTime) * 0.1f;							
-								colorMugannia = new Color(r2, g2, b2);
-								objInfo.renderer.materials[j].color = colorMugannia; 
+								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(blinkTime) * 0.1f;
+								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(blinkTime) * 0.1f;
+								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(blinkTime) * 0.1f;							
+								blinkColor = new Color(r2, g2, b2);
+								objInfo.renderer.materials[j].color = blinkColor; 
 							} else {
-								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(curMugTime) * 0.1f;
-								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(curMugTime) * 0.1f;
-								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(curMugTime) * 0.1f;							
-								colorMugannia = new Color(r2, g2, b2);
-								objInfo.renderer.materials[j].color = colorMugannia; 
+								float r2 = 0.3f + oldFocusedObjColors[i, j].r + Mathf.Sin(blinkTime) * 0.1f;
+								float g2 = 0.3f + oldFocusedObjColors[i, j].g + Mathf.Sin(blinkTime) * 0.1f;
+								float b2 = 0.3f + oldFocusedObjColors[i, j].b + Mathf.Sin(blinkTime) * 0.1f;							
+								blinkColor = new Color(r2, g2, b2);
+								objInfo.renderer.materials[j].color = blinkColor; 
 							}					
 						}
 					}
@@ -328,7 +328,7 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	void BlinkLvl2() {
-		curMugTime += Time.deltaTime * 5;	
+		blinkTime += Time.deltaTime * 5;	
 		var thisLvl = focusedLvl;
 		
 		if(thisLvl.renderer != null && tempLvl == 1) {
@@ -338,22 +338,22 @@ public class CameraController : MonoBehaviour {
 					continue;
 				}
 				
-				float r2 = 0.3f + thisLvl.renderer.materials[j].color.r/2 + Mathf.Sin(curMugTime) * 0.05f;
-				float g2 = 0.3f + thisLvl.renderer.materials[j].color.g/2 + Mathf.Sin(curMugTime) * 0.05f;
-				float b2 = 0.3f + thisLvl.renderer.materials[j].color.b/2 + Mathf.Sin(curMugTime) * 0.05f;							
-				colorMugannia = new Color(r2, g2, b2);
-				thisLvl.renderer.materials[j].color = colorMugannia; 
+				float r2 = 0.3f + thisLvl.renderer.materials[j].color.r/2 + Mathf.Sin(blinkTime) * 0.05f;
+				float g2 = 0.3f + thisLvl.renderer.materials[j].color.g/2 + Mathf.Sin(blinkTime) * 0.05f;
+				float b2 = 0.3f + thisLvl.renderer.materials[j].color.b/2 + Mathf.Sin(blinkTime) * 0.05f;							
+				blinkColor = new Color(r2, g2, b2);
+				thisLvl.renderer.materials[j].color = blinkColor; 
 				
 			}
 		}
 	}
 	
 	void BlinkRoad() {
-		curMugTime += Time.deltaTime * 5;
-		float r = 0.4f + Mathf.Sin(curMugTime) * 0.01f;
-		float g = 0.7f + Mathf.Sin(curMugTime) * 0.03f;
-		float b = 0.4f + Mathf.Sin(curMugTime) * 0.01f;
-		colorMugannia = new Color(r, g, b);		
+		blinkTime += Time.deltaTime * 5;
+		float r = 0.4f + Mathf.Sin(blinkTime) * 0.01f;
+		float g = 0.7f + Mathf.Sin(blinkTime) * 0.03f;
+		float b = 0.4f + Mathf.Sin(blinkTime) * 0.01f;
+		blinkColor = new Color(r, g, b);		
 		
 		var road = focusedRoad;
 		if(road.renderer != null) {
@@ -361,8 +361,8 @@ public class CameraController : MonoBehaviour {
 				if(road.renderer.materials[j].mainTexture == null) {
 					continue;
 				}						
-				colorMugannia = new Color(r, g, b);
-				road.renderer.materials[j].color = colorMugannia; 
+				blinkColor = new Color(r, g, b);
+				road.renderer.materials[j].color = blinkColor; 
 			}
 		}
 	
