@@ -329,20 +329,19 @@ public class CameraController : MonoBehaviour {
 	
 	void BlinkLvl2() {
 		blinkTime += Time.deltaTime * 5;	
-		var thisLvl = focusedLvl;
 		
-		if(thisLvl.renderer != null && tempLvl == 1) {
-			for(int j = 0; j < thisLvl.renderer.materials.Length; j++) {				
+		if(focusedLvl.renderer != null && tempLvl == 1) {
+			for(int j = 0; j < focusedLvl.renderer.materials.Length; j++) {				
 				
-				if(thisLvl.renderer.materials[j].mainTexture == null) {
+				if(focusedLvl.renderer.materials[j].mainTexture == null) {
 					continue;
 				}
 				
-				float r2 = 0.3f + thisLvl.renderer.materials[j].color.r/2 + Mathf.Sin(blinkTime) * 0.05f;
-				float g2 = 0.3f + thisLvl.renderer.materials[j].color.g/2 + Mathf.Sin(blinkTime) * 0.05f;
-				float b2 = 0.3f + thisLvl.renderer.materials[j].color.b/2 + Mathf.Sin(blinkTime) * 0.05f;							
+				float r2 = 0.3f + focusedLvl.renderer.materials[j].color.r/2 + Mathf.Sin(blinkTime) * 0.05f;
+				float g2 = 0.3f + focusedLvl.renderer.materials[j].color.g/2 + Mathf.Sin(blinkTime) * 0.05f;
+				float b2 = 0.3f + focusedLvl.renderer.materials[j].color.b/2 + Mathf.Sin(blinkTime) * 0.05f;							
 				blinkColor = new Color(r2, g2, b2);
-				thisLvl.renderer.materials[j].color = blinkColor; 
+				focusedLvl.renderer.materials[j].color = blinkColor; 
 				
 			}
 		}
@@ -355,14 +354,13 @@ public class CameraController : MonoBehaviour {
 		float b = 0.4f + Mathf.Sin(blinkTime) * 0.01f;
 		blinkColor = new Color(r, g, b);		
 		
-		var road = focusedRoad;
-		if(road.renderer != null) {
-			for(int j = 0; j < road.renderer.materials.Length; j++) {
-				if(road.renderer.materials[j].mainTexture == null) {
+		if(focusedRoad.renderer != null) {
+			for(int j = 0; j < focusedRoad.renderer.materials.Length; j++) {
+				if(focusedRoad.renderer.materials[j].mainTexture == null) {
 					continue;
 				}						
 				blinkColor = new Color(r, g, b);
-				road.renderer.materials[j].color = blinkColor; 
+				focusedRoad.renderer.materials[j].color = blinkColor; 
 			}
 		}
 	
@@ -621,8 +619,7 @@ public class CameraController : MonoBehaviour {
 	void CheckFocusLvl() {
 		// check which object we are pointing within the scene
 		RaycastHit hit;
-		Camera camera = Camera.main;
-		if(Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, lvlSelMask)) {
+		if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, lvlSelMask)) {
 			Transform obj = hit.collider.GetComponent<Transform>();
 			
 			if(obj != null) {
@@ -667,8 +664,7 @@ public class CameraController : MonoBehaviour {
 	void CheckFocus() {
 		// check which object we are pointing within the scene
 		RaycastHit hit;
-		Camera camera = Camera.main;
-		if(Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, selectionMask)) {
+		if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, selectionMask)) {
 			Transform obj = hit.collider.GetComponent<Transform>();
 			if(obj != null) {
 				if(obj.name != "road") { // not road
@@ -743,8 +739,7 @@ public class CameraController : MonoBehaviour {
 	void CheckFocusSecondHouse() {
 		// check which object we are pointing within the scene
 		RaycastHit hit;
-		Camera camera = Camera.main;
-		if(Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, selectionMask)) {
+		if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, selectionMask)) {
 			Transform obj = hit.collider.GetComponent<Transform>();
 			if(obj != null) {
 				if(obj.name != "road") { // not road
@@ -797,37 +792,33 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	void ChangeLvlToOldMaterialColors() {
-		var thisLvl = focusedLvl;
-			if(thisLvl.renderer != null) {
-				for(var j = 0; j < thisLvl.renderer.materials.Length; j++) {
-					thisLvl.renderer.materials[j].color = oldFocusedLvlColors[j];
+			if(focusedLvl.renderer != null) {
+				for(var j = 0; j < focusedLvl.renderer.materials.Length; j++) {
+					focusedLvl.renderer.materials[j].color = oldFocusedLvlColors[j];
 				}
 			}	
 	}
 	
 	void ChangeRoadToOldMaterialColors() {
-		var thisRoad = focusedRoad;
-			if(thisRoad.renderer != null) {
-				for(var j = 0; j < thisRoad.renderer.materials.Length; j++) {
-					thisRoad.renderer.materials[j].color = oldFocusedRoadColors[j];
+			if(focusedRoad.renderer != null) {
+				for(var j = 0; j < focusedRoad.renderer.materials.Length; j++) {
+					focusedRoad.renderer.materials[j].color = oldFocusedRoadColors[j];
 				}
 			}
 	}
 	
 	void SaveLvlOldMaterialColors() {
-		var thisRoad = focusedLvl;
-			if(thisRoad.renderer != null) {
-				for(var j = 0; j < thisRoad.renderer.materials.Length; j++) {
-					oldFocusedLvlColors[j] = thisRoad.renderer.materials[j].color;
+			if(focusedLvl.renderer != null) {
+				for(var j = 0; j < focusedLvl.renderer.materials.Length; j++) {
+					oldFocusedLvlColors[j] = focusedLvl.renderer.materials[j].color;
 				}
 			}
 	}
 	
 	void SaveRoadOldMaterialColors() {
-		var thisRoad = focusedRoad;
-			if(thisRoad.renderer != null) {
-				for(var j = 0; j < thisRoad.renderer.materials.Length; j++) {
-					oldFocusedRoadColors[j] = thisRoad.renderer.materials[j].color;
+			if(focusedRoad.renderer != null) {
+				for(var j = 0; j < focusedRoad.renderer.materials.Length; j++) {
+					oldFocusedRoadColors[j] = focusedRoad.renderer.materials[j].color;
 				}
 			}
 	}
